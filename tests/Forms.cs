@@ -1,0 +1,133 @@
+// Forms of a project, compiled into the tests. Only their InitializeComponent is
+// interpreted; none of them is constructed.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Hosting.Tests
+{
+    public class SimpleForm : Form
+    {
+        private Button button1;
+        private Label label1;
+
+        private void InitializeComponent()
+        {
+            this.button1 = new Button();
+            this.label1 = new Label();
+            this.button1.Name = "button1";
+            this.button1.Text = "OK";
+            this.button1.Location = new Point(10, 20);
+            this.label1.Name = "label1";
+            this.label1.Text = "Name";
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.label1);
+            this.Text = "Simple";
+        }
+    }
+
+    public class ResourceForm : Form
+    {
+        private Button button1;
+        private Label label1;
+
+        private void InitializeComponent()
+        {
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(ResourceForm));
+            this.button1 = new Button();
+            this.label1 = new Label();
+            resources.ApplyResources(this.button1, "button1");
+            this.label1.Name = "label1";
+            this.label1.Text = resources.GetString("label1.Caption");
+            this.label1.Location = (Point)resources.GetObject("label1.Where");
+            this.Text = resources.GetString("Title");
+            this.button1.Tag = resources.GetString("missing");
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.label1);
+        }
+    }
+
+    public class BaseForm : Form
+    {
+        protected Button baseButton;
+
+        private void InitializeComponent()
+        {
+            this.baseButton = new Button();
+            this.baseButton.Text = "Base";
+            this.Controls.Add(this.baseButton);
+        }
+    }
+
+    public class DerivedForm : BaseForm
+    {
+        private Label derivedLabel;
+
+        private void InitializeComponent()
+        {
+            this.derivedLabel = new Label();
+            this.baseButton.Text = "Derived";
+            this.Controls.Add(this.derivedLabel);
+        }
+    }
+
+    public class CaptionControl : UserControl
+    {
+        private Label label1;
+
+        public CaptionControl()
+        {
+            InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            this.label1 = new Label();
+            this.Controls.Add(this.label1);
+        }
+
+        public string Caption
+        {
+            get { return label1.Text; }
+            set { label1.Text = "[" + value + "]"; }
+        }
+    }
+
+    public class UserControlForm : Form
+    {
+        private CaptionControl captionControl1;
+
+        private void InitializeComponent()
+        {
+            this.captionControl1 = new CaptionControl();
+            this.captionControl1.Caption = "Hi";
+            this.Controls.Add(this.captionControl1);
+        }
+    }
+
+    public class BrokenControl : Control
+    {
+        public BrokenControl()
+        {
+            throw new InvalidOperationException("broken");
+        }
+    }
+
+    public class BrokenForm : Form
+    {
+        private BrokenControl broken1;
+        private Button button1;
+
+        private void InitializeComponent()
+        {
+            this.broken1 = new BrokenControl();
+            this.button1 = new Button();
+            this.broken1.Location = new Point(5, 6);
+            this.broken1.Text = "kept";
+            this.button1.Text = "OK";
+            this.Controls.Add(this.broken1);
+            this.Controls.Add(this.button1);
+        }
+    }
+}
