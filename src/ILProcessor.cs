@@ -3336,8 +3336,7 @@ namespace Hosting
             {
                 eq = false;
             }
-			// The jump happens when the operands differ.
-			if (eq == false)
+			if (eq)
 			{
 				context.ip = (int)context.operand;
 			}
@@ -3355,7 +3354,7 @@ namespace Hosting
 				if (o1 != null) d1 = (double)o1;
 				double d2 = 0;
 				if (o2 != null) d2 = (double)o2;
-				if (d2 <= d1)
+				if (d1 <= d2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3366,7 +3365,7 @@ namespace Hosting
 				if (o1 != null) f1 = (float)o1;
 				float f2 = 0;
 				if (o2 != null) f2 = (float)o2;
-				if (f2 <= f1)
+				if (f1 <= f2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3380,7 +3379,7 @@ namespace Hosting
 				if (o1 != null) L1 = (Int64)o1;
 				double L2 = 0;
 				if (o2 != null) L2 = (Int64)o2;
-				if (L2 <= L1)
+				if (L1 <= L2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3391,7 +3390,7 @@ namespace Hosting
 				if (o1 != null) i1 = (int)o1;
 				int i2 = 0;
 				if (o2 != null) i2 = (int)o2;
-				if (i2 <= i1)
+				if (i1 <= i2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3411,7 +3410,7 @@ namespace Hosting
             if (o1 != null) i1 = (uint)o1;
             uint i2 = 0;
             if (o2 != null) i2 = (uint)o2;
-            if (i2 <= i1)
+            if (i1 <= i2)
             {
                 context.ip = (int)context.operand;
             }
@@ -3432,7 +3431,7 @@ namespace Hosting
 				if (o1 != null) d1 = (double)o1;
 				double d2 = 0;
 				if (o2 != null) d2 = (double)o2;
-				if (d2 < d1)
+				if (d1 < d2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3444,7 +3443,7 @@ namespace Hosting
 				if (o1 != null) f1 = (float)o1;
 				float f2 = 0;
 				if (o2 != null) f2 = (float)o2;
-				if (f2 < f1)
+				if (f1 < f2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3456,7 +3455,7 @@ namespace Hosting
 				if (o1 != null) L1 = (long)o1;
 				long L2 = 0;
 				if (o2 != null) L2 = (long)o2;
-				if (L2 < L1)
+				if (L1 < L2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3467,7 +3466,7 @@ namespace Hosting
 				if (o1 != null) i1 = (int)o1;
 				int i2 = 0;
 				if (o2 != null) i2 = (int)o2;
-				if (i2 < i1)
+				if (i1 < i2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3483,7 +3482,7 @@ namespace Hosting
 		{
 			object o2 = context.stack.Pop();
 			object o1 = context.stack.Pop();
-            bool b = ((uint)o2<(uint)o1);
+            bool b = ((uint)o1<(uint)o2);
             if (b)
             {
                 context.ip = (int)context.operand;
@@ -3505,7 +3504,7 @@ namespace Hosting
 				if (o1 != null) d1 = (double)o1;
 				double d2 = 0;
 				if (o2 != null) d2 = (double)o2;
-				if (d2 > d1)
+				if (d1 > d2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3516,7 +3515,7 @@ namespace Hosting
 				if (o1 != null) f1 = (float)o1;
 				float f2 = 0;
 				if (o2 != null) f2 = (float)o2;
-				if (f2 > f1)
+				if (f1 > f2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3527,7 +3526,7 @@ namespace Hosting
 				if (o1 != null) L1 = (long)o1;
 				long L2 = 0;
 				if (o2 != null) L2 = (long)o2;
-				if (L2 > L1)
+				if (L1 > L2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3538,7 +3537,7 @@ namespace Hosting
 				if (o1 != null) i1 = (int)o1;
 				int i2 = 0;
 				if (o2 != null) i2 = (int)o2;
-				if (i2 > i1)
+				if (i1 > i2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3558,7 +3557,7 @@ namespace Hosting
             if (o1 != null) i1 = (uint)o1;
             uint i2 = 0;
             if (o2 != null) i2 = (uint)o2;
-            if (i2 > i1)
+            if (i1 > i2)
             {
                 context.ip = (int)context.operand;
             }
@@ -3579,7 +3578,7 @@ namespace Hosting
 				if (o1 != null) d1 = (double)o1;
 				double d2 = 0;
 				if (o2 != null) d2 = (double)o2;
-				if (d2 >= d1)
+				if (d1 >= d2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3590,7 +3589,7 @@ namespace Hosting
 				if (o1 != null) f1 = (float)o1;
 				float f2 = 0;
 				if (o2 != null) f2 = (float)o2;
-				if (f2 >= f1)
+				if (f1 >= f2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3601,7 +3600,7 @@ namespace Hosting
 				if (o1 != null) L1 = (long)o1;
 				long L2 = 0;
 				if (o2 != null) L2 = (long)o2;
-				if (L2 >= L1)
+				if (L1 >= L2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3612,7 +3611,7 @@ namespace Hosting
 				if (o1 != null) i1 = (int)o1;
 				int i2 = 0;
 				if (o2 != null) i2 = (int)o2;
-				if (i2 >= i1)
+				if (i1 >= i2)
 				{
 					context.ip = (int)context.operand;
 				}
@@ -3632,7 +3631,7 @@ namespace Hosting
             if (o1 != null) i1 = (uint)o1;
             uint i2 = 0;
             if (o2 != null) i2 = (uint)o2;
-            if (i2 >= i1)
+            if (i1 >= i2)
             {
                 context.ip = (int)context.operand;
             }
@@ -3665,7 +3664,7 @@ namespace Hosting
             {
                 b = false;
             }
-            if (b)
+            if (!b)
             {
                 context.ip = (int)context.operand;
             }
@@ -3824,7 +3823,7 @@ namespace Hosting
                         d2 = (ulong)o2;
                     }
 				}
-				context.stack.Push(d2 - d1);
+				context.stack.Push(d1 - d2);
 			}
 			else if ((o2 != null && o2.GetType() == typeof(float)) ||
                 (o1 != null && o1.GetType() == typeof(float)))
@@ -3862,7 +3861,7 @@ namespace Hosting
                         f2 = (float)(ulong)o2;
                     }
 				}
-				context.stack.Push(f2 - f1);
+				context.stack.Push(f1 - f2);
 			}
             else if ((o2 != null && o2.GetType() == typeof(ulong)) ||
                 (o1 != null && o1.GetType() == typeof(ulong)))
@@ -3891,7 +3890,7 @@ namespace Hosting
                         l2 = System.Convert.ToUInt32(o2);
                     }
                 }
-                context.stack.Push(l2 - l1);
+                context.stack.Push(l1 - l2);
             }
 			else if ((o2 != null && o2.GetType() == typeof(long)) ||
                 (o1 != null && o1.GetType() == typeof(long)))
@@ -3906,7 +3905,7 @@ namespace Hosting
 				{
 					L2 = (long)o2;
 				}
-				context.stack.Push(L2 - L1);
+				context.stack.Push(L1 - L2);
 			}
 			else
 			{
@@ -3920,7 +3919,7 @@ namespace Hosting
 				{
 					i2 = (int)o2;
 				}
-				context.stack.Push(i2 - i1);
+				context.stack.Push(i1 - i2);
 			}
 		}
 
@@ -4031,7 +4030,7 @@ namespace Hosting
 				{
 					d2 = (double)o2;
 				}
-				context.stack.Push(d2 / d1);
+				context.stack.Push(d1 / d2);
 			}
 			else if ((o2 != null && o2.GetType() == typeof(float)) || (o1 != null && o1.GetType() == typeof(float)))
 			{
@@ -4045,7 +4044,7 @@ namespace Hosting
 				{
 					f2 = (float)o2;
 				}
-				context.stack.Push(f2 / f1);
+				context.stack.Push(f1 / f2);
 			}
 			else if ((o2 != null && o2.GetType() == typeof(long)) || (o1 != null && o1.GetType() == typeof(long)))
 			{
@@ -4059,7 +4058,7 @@ namespace Hosting
 				{
 					L2 = (long)o2;
 				}
-				context.stack.Push(L2 / L1);
+				context.stack.Push(L1 / L2);
 			}
             else if ((o2 != null && o2.GetType() == typeof(ulong)) ||
                 (o1 != null && o1.GetType() == typeof(ulong)))
@@ -4088,7 +4087,7 @@ namespace Hosting
                         l2 = (ulong)System.Convert.ToUInt32(o2);
                     }
                 }
-                context.stack.Push(l2 / l1);
+                context.stack.Push(l1 / l2);
             }
 			else
 			{
@@ -4104,7 +4103,7 @@ namespace Hosting
 				}
 				// Integer division by zero throws DivideByZeroException, which the instruction
 				// loop logs. No result is pushed.
-				context.stack.Push(i2 / i1);
+				context.stack.Push(i1 / i2);
 			}
 		}
 
@@ -4124,7 +4123,7 @@ namespace Hosting
 				{
 					L2 = (long)o2;
 				}
-				context.stack.Push(L2 / L1);
+				context.stack.Push(L1 / L2);
 			}
 			else
 			{
@@ -4138,7 +4137,7 @@ namespace Hosting
 				{
 					i2 = (uint)o2;
 				}
-				context.stack.Push(i2 / i1);
+				context.stack.Push(i1 / i2);
 			}
 		}
 
@@ -4438,10 +4437,8 @@ namespace Hosting
             public string MiName()
             {
                 string s = mi.Name;
-                // This tests the second character for a dot. Names such as ".ctor" have a dot
-                // first, so they get a dot added between type and name. A name of length 1 would
-                // fail the index.
-                if (s.Length > 0 && s[1] == '.')
+                // Names such as ".ctor" have a dot first, so no dot is added between type and name.
+                if (s.Length > 0 && s[0] == '.')
                 {
                     s = mi.DeclaringType.FullName + s;
                 }

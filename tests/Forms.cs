@@ -72,7 +72,12 @@ namespace Hosting.Tests
         }
     }
 
-    public class CaptionControl : UserControl
+    public interface ICaption
+    {
+        void Apply(string AText);
+    }
+
+    public class CaptionControl : UserControl, ICaption
     {
         private Label label1;
 
@@ -92,6 +97,10 @@ namespace Hosting.Tests
             get { return label1.Text; }
             set { label1.Text = "[" + value + "]"; }
         }
+
+        public void Apply(string AText)
+        {
+        }
     }
 
     public class UserControlForm : Form
@@ -103,6 +112,12 @@ namespace Hosting.Tests
             this.captionControl1 = new CaptionControl();
             this.captionControl1.Caption = "Hi";
             this.Controls.Add(this.captionControl1);
+            F();
+        }
+
+        private void F()
+        {
+            ((ICaption)this.captionControl1).Apply("x");
         }
     }
 
@@ -128,6 +143,59 @@ namespace Hosting.Tests
             this.button1.Text = "OK";
             this.Controls.Add(this.broken1);
             this.Controls.Add(this.button1);
+        }
+    }
+
+    public class ArithmeticForm : Form
+    {
+        private Button button1;
+        private Label label1;
+        private Label label2;
+
+        private void InitializeComponent()
+        {
+            this.button1 = new Button();
+            this.label1 = new Label();
+            this.label2 = new Label();
+            this.button1.Size = new Size(Inner(100, 20), Half(90, 3));
+            this.button1.Location = new Point((int)LongInner(100L, 20L), (int)DoubleInner(100.0, 20.0));
+            this.label1.Location = new Point((int)UnsignedHalf(90u, 3u), Signed(4, 4));
+            this.label1.Size = new Size(Signed(3, 5), Signed(5, 3));
+            this.label2.Location = new Point(Unsigned(3u, 5u), Unsigned(5u, 3u));
+            this.label2.Size = new Size(Unsigned(4u, 4u), 1);
+            this.Controls.Add(this.button1);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.label2);
+        }
+
+        private int Inner(int w, int m) { return w - m; }
+        private int Half(int w, int d) { return w / d; }
+        private long LongInner(long w, long m) { return (w - m) / 2; }
+        private double DoubleInner(double w, double m) { return (w - m) / 4; }
+        private uint UnsignedHalf(uint w, uint d) { return w / d; }
+
+        private int Signed(int a, int b)
+        {
+            int r = 0;
+            if (a < b) r += 1;
+            if (a <= b) r += 2;
+            if (a > b) r += 4;
+            if (a >= b) r += 8;
+            if (a == b) r += 16;
+            if (a != b) r += 32;
+            return r;
+        }
+
+        private int Unsigned(uint a, uint b)
+        {
+            int r = 0;
+            if (a < b) r += 1;
+            if (a <= b) r += 2;
+            if (a > b) r += 4;
+            if (a >= b) r += 8;
+            if (a == b) r += 16;
+            if (a != b) r += 32;
+            return r;
         }
     }
 }
