@@ -129,13 +129,25 @@ namespace Hosting.Tests
         }
     }
 
+    public class BrokenComponent : Component
+    {
+        public BrokenComponent(IContainer AContainer)
+        {
+            throw new InvalidOperationException("broken");
+        }
+    }
+
     public class BrokenForm : Form
     {
+        private IContainer components;
+        private BrokenComponent brokenComponent1;
         private BrokenControl broken1;
         private Button button1;
 
         private void InitializeComponent()
         {
+            this.components = new Container();
+            this.brokenComponent1 = new BrokenComponent(this.components);
             this.broken1 = new BrokenControl();
             this.button1 = new Button();
             this.broken1.Location = new Point(5, 6);

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using HostStub;
@@ -80,6 +81,17 @@ namespace Hosting.Tests
             Assert.Equal("kept", broken.Text);
             Assert.True(Designer.HasMessage(MessageType.mtError, "Cannot create object Hosting.Tests.BrokenControl. Message: broken."));
             Assert.Equal("OK", ((Button)Designer.Component("button1")).Text);
+            Assert.Equal("UnknownComponent", Designer.Component("brokenComponent1").GetType().Name);
+        }
+
+        [Fact]
+        public void LoadRefusesWhatItCannotBuild()
+        {
+            FormDesignerControl designer = new FormDesignerControl();
+            Assert.Throws<ArgumentNullException>(() => designer.LoadWinForm(null, new TypeResolutionService()));
+
+            Assert.Null(Designer.Load(designer, new WinForm("No.Such.Form", "Lost", new WinFormResource("Lost.resx"), null)));
+            Assert.True(Designer.HasMessage(MessageType.mtError, "Cannot process InitializeComponents of the form."));
         }
 
         [Fact]
@@ -123,6 +135,8 @@ namespace Hosting.Tests
                     form.Resource.Entries.Add(new WinFormProperty(prop));
             }
             Assert.Equal(2, form.Resource.Entries.Count);
+            // Mono's BinaryFormatter throws on a Cursor: that property is left out and reported.
+            Assert.True(Designer.HasMessage(MessageType.mtError, "Cannot serialize property button1: Cursor = "));
 
             Designer.Load(designer, form);
 
