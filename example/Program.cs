@@ -79,9 +79,12 @@ namespace Example
             if (args.Length == 2)
                 formType = Assembly.LoadFrom(args[0]).GetType(args[1], true);
             WinForm form = WinForm.FromType(formType);
-            form.Resource.Add("button1.Text", "Button text from the host");
-            form.Resource.Add("button1.Location", new Point(20, 20));
-            form.Resource.Add("Greeting", "Greeting from the host's resources");
+            if (formType == typeof(SampleForm))
+            {
+                form.Resource.Add("button1.Text", "Button text from the host");
+                form.Resource.Add("button1.Location", new Point(20, 20));
+                form.Resource.Add("Greeting", "Greeting from the host's resources");
+            }
 
             Form window = new Form();
             window.Text = "Example host";
