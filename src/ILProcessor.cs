@@ -483,15 +483,14 @@ namespace Hosting
                 }
                 for (int i = 0; i < ctors.Length; i++)
                 {
-                    // Only the first constructor is tested before the InitializeComponent fallback
-                    // runs. The fallback reuses i as its index, so the outer loop ends once the
-                    // fallback has run.
+                    // The InitializeComponent fallback runs only once every constructor has been
+                    // tested.
                     if (ctors[i].Name == ".ctor" && ctors[i].GetParameters().Length == 0)
                     {
                         method = ctors[i];
                         break;
                     }
-                    if (method == null)
+                    if (method == null && i == ctors.Length - 1)
                     {
                         // there is no ctor defined
                         // so find InitializeComponent

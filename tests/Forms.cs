@@ -77,19 +77,20 @@ namespace Hosting.Tests
         void Apply(string AText);
     }
 
+    // The parameterless constructor is not the first one, nor InitializeComponent the first method.
     public class CaptionControl : UserControl, ICaption
     {
         private Label label1;
 
+        public CaptionControl(string ACaption) : this()
+        {
+            Caption = ACaption;
+        }
+
         public CaptionControl()
         {
             InitializeComponent();
-        }
-
-        private void InitializeComponent()
-        {
-            this.label1 = new Label();
-            this.Controls.Add(this.label1);
+            this.label1.Dock = DockStyle.Top;
         }
 
         public string Caption
@@ -100,6 +101,12 @@ namespace Hosting.Tests
 
         public void Apply(string AText)
         {
+        }
+
+        private void InitializeComponent()
+        {
+            this.label1 = new Label();
+            this.Controls.Add(this.label1);
         }
     }
 

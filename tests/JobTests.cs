@@ -67,6 +67,8 @@ namespace Hosting.Tests
             Assert.Equal("NetUserControl", control.GetType().Name);
             Assert.Same(root, control.Parent);
             Assert.Equal("[Hi]", control.Controls[0].Text);
+            // its parameterless constructor, declared after another one, runs in full
+            Assert.Equal(DockStyle.Top, control.Controls[0].Dock);
         }
 
         [Fact]
