@@ -594,7 +594,7 @@ namespace Hosting
                 {
                     // deadlock
                     string msg = string.Format(Strings.rsDeadLock, mc.instruction_offset, 
-                        mc.mi.DeclaringType.FullName + "." + mc.mi.Name);
+                        mc.MiName());
                     FormDesignerControl.AddMsg(MessageType.mtError, msg);
                     break;
                 }
@@ -706,12 +706,13 @@ namespace Hosting
 						goto case OperandType.InlineNone;
 					case OperandType.InlineTok:
 						metadataToken = ReadInt32(ref il, ref mc.ip);
+						mc.operand = null;
 						try
 						{
 							// The top byte of a metadata token is its table number. 0x04 is the
 							// Field table, so ldtoken of a field pushes a RuntimeFieldHandle and
 							// anything else is treated as a type handle. A failed resolve leaves
-							// the operand from the previous instruction.
+							// the operand null.
 							if ((0xFF000000 & metadataToken) == 0x04000000)
 							{
 								// field
@@ -812,7 +813,7 @@ namespace Hosting
                             throw new UnsupportedInstructionException(
                                 string.Format(Strings.rsUnsupportedInstruction, 
                                 mc.code.Name, mc.code.Value, mc.instruction_offset, 
-                                mc.mi.DeclaringType.FullName + "." + mc.mi.Name));
+                                mc.MiName()));
                         }
                         // A failing instruction is logged and execution continues with the next
                         // instruction. Only a ThrowException stops the method, by moving mc.ip to
@@ -832,7 +833,7 @@ namespace Hosting
                         }
                         catch (ThrowException te)
                         {
-                            string msg = string.Format(Strings.rsThrowException, te.Message, mc.instruction_offset, mc.mi.DeclaringType.FullName + "." + mc.mi.Name);
+                            string msg = string.Format(Strings.rsThrowException, te.Message, mc.instruction_offset, mc.MiName());
                             FormDesignerControl.AddMsg(MessageType.mtWarning, msg);
                             // Setting ip to the IL length ends the loop, and the method then
                             // reports success.
@@ -840,7 +841,7 @@ namespace Hosting
                         }
                         catch(Exception ex)
                         {
-                            string msg = string.Format(Strings.rsCannotProcessInstruction, mc.code.Name, mc.instruction_offset, mc.mi.DeclaringType.FullName + "." + mc.mi.Name, ex.Message);
+                            string msg = string.Format(Strings.rsCannotProcessInstruction, mc.code.Name, mc.instruction_offset, mc.MiName(), ex.Message);
                             FormDesignerControl.AddMsg(MessageType.mtError, msg);
                         }
 						
@@ -2525,7 +2526,7 @@ namespace Hosting
                         {
                             // parameter out of range - when setting size of controlbar
                             FormDesignerControl.AddMsg(MessageType.mtWarning, string.Format(Strings.rsCannotInvokeMethod,
-                                mi.Name, context.mi.DeclaringType.FullName + "." + context.mi.Name,
+                                mi.Name, context.MiName(),
                                 context.instruction_offset, ex.InnerException.Message));
                         }
                         else
@@ -2533,13 +2534,13 @@ namespace Hosting
                             if (ex.InnerException != null)
                             {
                                 throw new Exception(string.Format(Strings.rsCannotInvokeMethod,
-                                    mi.Name, context.mi.DeclaringType.FullName + "." + context.mi.Name,
+                                    mi.Name, context.MiName(),
                                     context.instruction_offset, ex.InnerException.Message));
                             }
                             else
                             {
                                 throw new Exception(string.Format(Strings.rsCannotInvokeMethod,
-                                    mi.Name, context.mi.DeclaringType.FullName + "." + context.mi.Name,
+                                    mi.Name, context.MiName(),
                                     context.instruction_offset, ex.Message));
                             }
                         }
@@ -2547,7 +2548,7 @@ namespace Hosting
                     catch(Exception ex)
                     {
                         throw new Exception(string.Format(Strings.rsCannotInvokeMethod, 
-                            mi.Name, context.mi.DeclaringType.FullName + "." + context.mi.Name, 
+                            mi.Name, context.MiName(), 
                             context.instruction_offset, ex.Message));
                     }
 				}
@@ -2715,14 +2716,16 @@ namespace Hosting
 
         private static void Brtrue_S(MethodContext context)
         {
-            // On failure the branch is tried a second time. If that throws as well, the exception
-            // goes to the instruction loop.
+            // On failure the popped operand is put back and the branch is tried a second time. If
+            // that throws as well, the exception goes to the instruction loop.
+            object value = context.stack.Peek();
             try
             {
                 Brtrue(context);
             }
             catch
             {
+                context.stack.Push(value);
                 Brtrue(context);
             }
         }
@@ -3766,12 +3769,12 @@ namespace Hosting
                     int i1 = 0;
                     if (o1 != null)
                     {
-                        i1 = (int)o1;
+                        i1 = System.Convert.ToInt32(o1);
                     }
                     int i2 = 0;
                     if (o2 != null)
                     {
-                        i2 = (int)o2;
+                        i2 = System.Convert.ToInt32(o2);
                     }
                     context.stack.Push(i1 + i2);
                 }
