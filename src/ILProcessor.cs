@@ -564,7 +564,7 @@ namespace Hosting
 			byte[] il = body.GetILAsByteArray();
             // There is one counter per IL byte, indexed by instruction start offset, for the loop
             // guard below.
-            mc.excution_count = new int[il.Length];
+            mc.execution_count = new int[il.Length];
 
 			IList<LocalVariableInfo> locals = body.LocalVariables;
 			// Locals start as null whatever their declared type, so a value-type local read before
@@ -588,9 +588,9 @@ namespace Hosting
                 // The counter is kept per IL offset, so a loop whose body starts at one offset is
                 // stopped on the 1025th visit to it. An error is logged and the method is left
                 // with whatever state it has built so far.
-                mc.excution_count[mc.ip]++;
+                mc.execution_count[mc.ip]++;
                 // detect deadlock - the loop is executed so many times
-                if (mc.excution_count[mc.ip] > 1024)
+                if (mc.execution_count[mc.ip] > 1024)
                 {
                     // deadlock
                     string msg = string.Format(Strings.rsDeadLock, mc.instruction_offset, 
@@ -1721,9 +1721,9 @@ namespace Hosting
                     if (res != null)
                     {
                         // root of user control
-                        IWinFormObject uworm = res.intfGetWinForm();
+                        IWinFormObject userWinForm = res.intfGetWinForm();
                         ILProcessor ip = new ILProcessor(null, context.processor.typeservice);
-                        o = ip.CreateControl(uworm, true, res.intfGetName(), ci.ReflectedType, false);
+                        o = ip.CreateControl(userWinForm, true, res.intfGetName(), ci.ReflectedType, false);
                         if ((o is System.Windows.Forms.UserControl) == false)
                         {
                             throw new Exception(string.Format(Strings.rsCannotCreateControl, className));
@@ -1743,7 +1743,7 @@ namespace Hosting
             catch(TargetInvocationException te)
             {
                 // try to find nearest constructor
-                o = CeateNearestObject(ci, p);
+                o = CreateNearestObject(ci, p);
                 context.stack.Push(o); // put to the stack before populate to the propertystorage
 
                 // we need to check referenced type names
@@ -1825,7 +1825,7 @@ namespace Hosting
             return result;
         }
 
-        private static object CeateNearestObject(ConstructorInfo ci, object[] p)
+        private static object CreateNearestObject(ConstructorInfo ci, object[] p)
         {
             object result = null;
             ParameterInfo[] tpi = ci.GetParameters();
@@ -1902,7 +1902,7 @@ namespace Hosting
                             // last resort.
                             if (parentType != typeof(Control) && parentType != typeof(Component))
                             {
-                                result = CeateNearestObject(cis[i], p);
+                                result = CreateNearestObject(cis[i], p);
                             }
                         }
                         break;
@@ -2375,7 +2375,7 @@ namespace Hosting
                                 ((thizType.IsSubclassOf(mi.DeclaringType) &&
                                 mi.DeclaringType.Assembly == context.processor.mControlType.Assembly)))
                             {
-                                bool overriden = true;
+                                bool overridden = true;
                                 bool should_not_check_parameters = false;
                                 if (mi.Name == "set_Groups" && mi.DeclaringType.FullName == "P1.C1.Controls.CursorToolSelector")
                                 {
@@ -2385,14 +2385,14 @@ namespace Hosting
                                 {
                                     if (p2s[i] == null)
                                     {
-                                        overriden = false;
+                                        overridden = false;
                                         break;
                                     }
                                     else if (should_not_check_parameters && pi[i].ParameterType.IsValueType)
                                     {
                                         if (p2s[i].GetType().IsValueType == false)
                                         {
-                                            overriden = false;
+                                            overridden = false;
                                             break;
                                         }
                                     }
@@ -2400,14 +2400,14 @@ namespace Hosting
                                         pi[i].ParameterType != p2s[i].GetType() &&
                                         pi[i].ParameterType.IsSubclassOf(p2s[i].GetType()) == false)
                                     {
-                                        overriden = false;
+                                        overridden = false;
                                         break;
                                     }
                                 }
 
-                                if (overriden)
+                                if (overridden)
                                 {
-                                    // find overriden method defined in the control
+                                    // find overridden method defined in the control
                                     mi2 = mi.DeclaringType.GetMethod(mi.Name,
                                         BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance |
                                         BindingFlags.DeclaredOnly,
@@ -4427,7 +4427,7 @@ namespace Hosting
             public int ip;
             public int instruction_offset;
             public int[] cases;
-            public int[] excution_count;
+            public int[] execution_count;
 
             public MethodBase mi;
 

@@ -178,7 +178,7 @@ class ResourceLoader
       return null;
   }
   
-  private bool IsProprtyOfType(Type PropType, string TypeName, Type TypeToCompare)
+  private bool IsPropertyOfType(Type PropType, string TypeName, Type TypeToCompare)
   {
     if (PropType == TypeToCompare)
       return true;
@@ -201,77 +201,77 @@ class ResourceLoader
     } else
     {  
       string TypeName = intfprop.intfGetType();
-      if (IsProprtyOfType(PropType, TypeName, typeof(string)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(string)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadString();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(char)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(char)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return (char)(miReader.ReadUInt16());
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(bool)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(bool)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadBoolean();
       }  
-      if (IsProprtyOfType(PropType, TypeName, typeof(byte)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(byte)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadByte();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(sbyte)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(sbyte)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadSByte();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(short)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(short)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadInt16();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(ushort)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(ushort)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadUInt16();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(int)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(int)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadInt32();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(uint)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(uint)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadUInt32();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(long)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(long)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadInt64();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(ulong)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(ulong)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadUInt64();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(float)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(float)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadSingle();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(double)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(double)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadDouble();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(decimal)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(decimal)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return miReader.ReadDecimal();
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(DateTime)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(DateTime)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         UInt64 rawValue = miReader.ReadUInt64();
@@ -282,7 +282,7 @@ class ResourceLoader
         
         return new DateTime(ticks, Flags);
       }
-      if (IsProprtyOfType(PropType, TypeName, typeof(TimeSpan)))
+      if (IsPropertyOfType(PropType, TypeName, typeof(TimeSpan)))
       {
         BinaryReader miReader = new BinaryReader(miStream);
         return new TimeSpan(miReader.ReadInt64());
