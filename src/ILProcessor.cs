@@ -157,7 +157,7 @@ namespace Hosting
         /// <returns></returns>
         private byte ReadByte(ref byte[] il, ref int position)
         {
-            byte value = (byte)il[position++];
+            byte value = il[position++];
             return value;
         }
 
@@ -648,9 +648,6 @@ namespace Hosting
 				Type[] genArgsT = null;
 				Type[] genArgsM = null;
 
-				genArgsT = null;
-				genArgsM = null;
-
 				switch (mc.code.OperandType)
 				{
 				case OperandType.InlineField:
@@ -869,7 +866,7 @@ namespace Hosting
                         ILProcessor ip = (ILProcessor)host.processors[host];
                         // resolve the component name
                         string rName = ip.ResolvePropName(fd.Value, s); 
-                        host.Add((IComponent)(Component)fd.Value, rName);
+                        host.Add((Component)fd.Value, rName);
                     }
                     catch
                     {
@@ -3729,7 +3726,7 @@ namespace Hosting
                     }
                     else
                     {
-                        l1 = (ulong)System.Convert.ToUInt32(o1);
+                        l1 = System.Convert.ToUInt32(o1);
                     }
                 }
                 ulong l2 = 0;
@@ -4074,7 +4071,7 @@ namespace Hosting
                     }
                     else
                     {
-                        l1 = (ulong)System.Convert.ToUInt32(o1);
+                        l1 = System.Convert.ToUInt32(o1);
                     }
                 }
                 ulong l2 = 0;
@@ -4086,7 +4083,7 @@ namespace Hosting
                     }
                     else
                     {
-                        l2 = (ulong)System.Convert.ToUInt32(o2);
+                        l2 = System.Convert.ToUInt32(o2);
                     }
                 }
                 context.stack.Push(l1 / l2);

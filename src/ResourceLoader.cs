@@ -561,7 +561,7 @@ class ResourceLoader
   {
     IWinFormProperty prop = GetIWinFormProperty(processor.mControlResources, objectName);
     if (prop == null)
-      throw new Exception(String.Format(String.Format(Strings.rsResourceNotFound, objectName)));
+      throw new Exception(String.Format(Strings.rsResourceNotFound, objectName));
     Type t = null;
     if (!prop.intfGetSerializedAsObject())
     { 
