@@ -3684,7 +3684,7 @@ namespace Hosting
 			object o1 = context.stack.Pop();
             // Operands are typed by the widest kind present, checked in the order double, float,
             // ulong, long, int. Unboxing casts require matching boxed types, except in the ulong
-            // path, which converts.
+            // and int paths, which convert.
             if ((o2 != null && o2.GetType() == typeof(double)) || (o1 != null && o1.GetType() == typeof(double)))
 			{
 				double d1 = 0;
